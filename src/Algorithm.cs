@@ -891,7 +891,7 @@ internal class GomocupEngine : GomocupInterface
     private void MakeVCF()
     {
         ArrayList DefendPath = GenerateVCFLocation(1);
-        for (int i = 0; i < DefendPath.Count; i++)
+        for (int i = 0; i < DefendPath.Count - DefendPath.Count % 2; i++)
         {
             ABBoard[((Point)DefendPath[i]).X, ((Point)DefendPath[i]).Y] = 1;
             if (IsOdd(i + 1)) ABBoard[((Point)DefendPath[i + 1]).X, ((Point)DefendPath[i + 1]).Y] = 2;
