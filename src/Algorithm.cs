@@ -1228,10 +1228,10 @@ internal class GomocupEngine : GomocupInterface
                         }
                     }
                     //find multi path no.2.
-                    if (n >= 3)
+                    if (n == 3 || n == 4)
                     {
                         Path.Add(p1);
-                        Path.Add(p2);
+                        Path.Add(n == 3 ? p2 : p1);
                     }
                 }
             }

@@ -115,6 +115,7 @@ public class BrainTests
     [InlineData("5,5,1 6,5,1 7,6,1 7,7,1 1,1,2 12,12,2 1,12,2 12,1,2", "7,5")] // plays a double three
     [InlineData("3,3,1 4,3,1 5,3,1 6,3,1 2,3,3 3,5,2 4,5,2 5,5,2 9,9,2", "7,3")] // a field 3 stone takes its square
     [InlineData("5,5,1 6,5,1 7,6,1 7,7,1 3,10,2 5,10,2 6,10,2 7,10,3", "7,5")] // a field 3 stone beside three of the opponent's
+    [InlineData("5,5,1 6,5,1 7,6,1 7,7,1 0,0,1 1,0,2 2,0,2 3,0,2 10,13,1 11,13,1 12,13,1 13,13,3", "7,5")] // a field 3 stone beside its own three keeps the corner stone on the board
     public void Board_answers_the_move_the_position_needs(string stones, string moves)
     {
         using (Brain brain = new Brain())
