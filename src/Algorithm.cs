@@ -39,9 +39,9 @@ internal class GomocupEngine : GomocupInterface
     {
         public int X { get; set; }
         public int Y { get; set; }
-        public Point(int i, int j)
+        public Point(int x, int y)
         {
-            this.X = i; this.Y = j;
+            this.X = x; this.Y = y;
         }
     }
 
@@ -49,9 +49,9 @@ internal class GomocupEngine : GomocupInterface
     {
         public int MyMark { get; set; }
         public int OpponentMark { get; set; }
-        public Mark(int i,int j)
+        public Mark(int myMark,int opponentMark)
         {
-            MyMark = i; OpponentMark = j;
+            MyMark = myMark; OpponentMark = opponentMark;
         }
         public Mark()
         {
@@ -67,9 +67,9 @@ internal class GomocupEngine : GomocupInterface
     {
         public int AbsMark { get; set; }
         public Point Location { get; set; }
-        public PointAndMark(int i, Point j)
+        public PointAndMark(int absMark, Point location)
         {
-           AbsMark = i; Location = j;
+           AbsMark = absMark; Location = location;
         }
         public PointAndMark()
         {
