@@ -469,12 +469,12 @@ internal class GomocupEngine : GomocupInterface
         int EvaluateMark = 0;
         int[] xStep = { 0, 1, 1, 1 };
         int[] yStep = { 1, -1, 0, 1 };
-        int Chessman = 1, OpponentChessman = 2, i = 1;
+        int Chessman = 1, OpponentChessman = 2, Power = 1;
         if (ABBoard[p.X, p.Y] == 0)
             return 0;
         if (ABBoard[p.X, p.Y] == 2)
         {
-            i = -1; Chessman = 2; OpponentChessman = 1;
+            Power = -1; Chessman = 2; OpponentChessman = 1;
         }
         for (int line = 0; line <= 3; line++)
         {
@@ -508,7 +508,7 @@ internal class GomocupEngine : GomocupInterface
                 if (CountSpaceP != 0)
                     for (int k = CountSpaceN + 1; k <= CountSpaceN + CountSpaceP; k++)
                         CaculateLine[k] = ABBoard[p.X - xs * (CountSpaceN - k), p.Y - ys * (CountSpaceN - k)];
-                EvaluateMark += EvaluateLine(CaculateLine, i, Chessman, OpponentChessman);
+                EvaluateMark += EvaluateLine(CaculateLine, Power, Chessman, OpponentChessman);
             }
             //check positive 6
             int Points6MarkLow = 0, Points6MarkHigh = 0, Points7MarkLow = 0, Points7MarkHigh = 0;
@@ -540,7 +540,7 @@ internal class GomocupEngine : GomocupInterface
                 if (CountSpaceP != 0)
                     for (int k = CountSpaceN + 1; k <= CountSpaceN + CountSpaceP; k++)
                         CaculateLine[k] = ABBoard[p.X - xs * (CountSpaceN - k), p.Y - ys * (CountSpaceN - k)];
-                Points6MarkLow = EvaluateLine(CaculateLine, -i, OpponentChessman, Chessman);
+                Points6MarkLow = EvaluateLine(CaculateLine, -Power, OpponentChessman, Chessman);
                 //complete line
                 int CountSpaceP1 = 0;
                 //check positive 7
@@ -557,7 +557,7 @@ internal class GomocupEngine : GomocupInterface
                     CaculateLine = new int[CountSpaceP1];
                     for (int k = 0; k < CountSpaceP1; k++)
                         CaculateLine[k] = ABBoard[p.X + xs * (k + 1), p.Y + ys * (k + 1)];
-                    Points7MarkLow = EvaluateLine(CaculateLine, -i, OpponentChessman, Chessman);
+                    Points7MarkLow = EvaluateLine(CaculateLine, -Power, OpponentChessman, Chessman);
                 }
                 //inverse point check
                 int CountSpaceN2 = 0;
@@ -575,7 +575,7 @@ internal class GomocupEngine : GomocupInterface
                     CaculateLine = new int[CountSpaceN2];
                     for (int k = 0; k < CountSpaceN2; k++)
                         CaculateLine[k] = ABBoard[p.X - xs * (k + 1), p.Y - ys * (k + 1)];
-                    Points7MarkHigh = EvaluateLine(CaculateLine, -i, OpponentChessman, Chessman);
+                    Points7MarkHigh = EvaluateLine(CaculateLine, -Power, OpponentChessman, Chessman);
                 }
 
                 EvaluateMark += Points7MarkHigh + Points7MarkLow - Points6MarkLow;
