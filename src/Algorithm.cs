@@ -187,8 +187,7 @@ internal class GomocupEngine : GomocupInterface
         MakeFive();
         DefendFour();
         MakeVCF();
-        bool flag = DefendLiveThree();
-        if (!flag)
+        if (!DefendLiveThree())
         {
             CopyABBoard();
             MakeVCT();
@@ -273,11 +272,10 @@ internal class GomocupEngine : GomocupInterface
 
     private int alpha_beta(int alpha, int beta, int depth, int Chessman)
     {
-        ArrayList OriginalList = new ArrayList();
         int v = 0 ;
         if (depth == 0)
             return Evaluate().abs();
-        OriginalList = (ArrayList)DynamicValidPoints.Clone();
+        ArrayList OriginalList = (ArrayList)DynamicValidPoints.Clone();
         if (Chessman == 1)
         {
             ArrayList List = (ArrayList)DynamicValidPoints.Clone();
@@ -690,7 +688,6 @@ internal class GomocupEngine : GomocupInterface
                 ArrayList Live3Points = IfLiveThree(new Point(x, y), 2);
                 foreach (Point po in Live3Points)
                 {
-                    PointAndMark pm = new PointAndMark(0,po);
                     bool exists = false;
                     foreach (PointAndMark pm2 in LiveThreeList)
                     {
@@ -701,7 +698,7 @@ internal class GomocupEngine : GomocupInterface
                         }
                     }
                     if (!exists)
-                        LiveThreeList.Add(pm);
+                        LiveThreeList.Add(new PointAndMark(0, po));
                 }
             }
         #endregion
